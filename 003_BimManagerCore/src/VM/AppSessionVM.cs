@@ -1,0 +1,282 @@
+using BimManager.Core.DB;
+using BimManager.Core.DB.Repository;
+using BimManager.Core.Interfaces;
+using BimManager.Core.UT;
+using BimManager.Core.VW;
+using DevExpress.Mvvm;
+using DevExpress.Xpf.Ribbon;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+using BimManager.CoreServices;
+using BimManager.CoreServices.Models;
+using Garrano.Common.UI;
+
+namespace BimManager.Core.VM
+{
+	/// <summary>
+	/// Session state shared across the app through Instance; the public constructor still allows
+	/// other instances, each with its own state.
+	/// </summary>
+	public class AppSessionVM : ViewModelBase
+	{
+		private readonly ClientConfig _clientConfig;
+		private readonly Rep_AppUser _repUser;
+		private readonly Rep_Customer _repCustomer;
+		private readonly Rep_Project _repProject;
+		private readonly Rep_BimCircle _repBimCircle;
+		private ProjectChooserWindow _ProjectChooserWindow;
+		private AppUser _appUser;
+		private bool _isConnected;
+		private LoginVW _firstStepView;
+		private string _password;
+		private string _userPhoneNumber;
+		private ExplorerTreeNode _selectedEntituNode;
+		private bool _appLoaded;
+		private Guid _projectGUID = Guid.Empty;
+
+		private readonly ILoginWindowService _loginWindowService;
+		private readonly ImageSource _clientImg = (ImageSource)Application.Current.Resources["Fluent_ic_fluent_person_circle_20_regular"];
+		private readonly ImageSource _userImg = (ImageSource)Application.Current.Resources["Fluent_ic_fluent_person_20_regular"];
+		private readonly ImageSource _circleImg = (ImageSource)Application.Current.Resources["Fluent_ic_fluent_circle_multiple_concentric_20_regular"];
+		private readonly ImageSource _projectImg = (ImageSource)Application.Current.Resources["Fluent_ic_fluent_building_20_regular"];
+		private readonly IServiceProvider _IServiceProvider;
+		/// <summary>
+		/// Thread-safe lazy singleton: the first read of Instance builds the one shared session.
+		/// </summary>
+		private static readonly Lazy<AppSessionVM> _lazy = new Lazy<AppSessionVM>(() => new AppSessionVM(), true);
+		public Dictionary<string, string> PermitedDBConnections { get; set; } = new();
+
+		public AppSessionVM()
+		{
+		}
+
+		public string ActiveUserName { get; set; }
+
+		/// <summary>
+		/// Reading DisplayName means assigning null throws when the current user is non-null;
+		/// PropertyChanged is raised even when the value is unchanged.
+		/// </summary>
+		public AppUser AppUser { get => _appUser;
+			set
+			{
+				if (_appUser != value)
+				{
+					_appUser = value;
+					ActiveUserName = value.DisplayName;
+				}
+				RaisePropertyChanged(nameof(AppUser));
+			}
+		}
+
+		public event EventHandler<Project> ActiveProjectChanged;
+
+		public event EventHandler<string> CloudConnectionChanged;
+		public string ActiveConnectionString => _clientConfig.ActiveConnectionString;
+		public static string InformationalVersion =>
+			@"Version: " + Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion;
+		public static string LogPipeName => Garrano.Log.Monitor.LogMonitor.Instance.LogPipeName;
+		public bool AppLoaded
+		{
+			get => _appLoaded;
+			set => SetProperty(ref _appLoaded, value);
+		}
+
+		public string CloudConnectionString => _clientConfig.ActiveConnectionString;
+
+		public ICommand CloudLoginCommand { get; }
+
+		public Customer Customer { get; set; }
+
+		public System.Collections.Generic.List<Document> Documents { get; set; }
+
+		public ICommand DownloadProjectContentCommand { get; }
+
+		/// <summary>
+		/// CloudConnectionChanged fires with a null message here; CloudLogin raises it a second
+		/// time with the login message.
+		/// </summary>
+		public bool IsConnected
+		{
+			get => _isConnected;
+			private set
+			{
+				if (_isConnected == value)
+					return;
+				if (SetValue(ref _isConnected, value))
+				{
+					CloudConnectionChanged?.Invoke(this, null);
+				}
+			}
+		}
+
+		public string LocalLogFiles => _clientConfig.LocalLogFiles;
+
+		public string LogConnectionString => _clientConfig.LogConnectionString;
+
+		public ObservableCollection<ExplorerTreeNode> Nodes { get; } = new();
+
+		public string Password { get => _password;
+			set => SetValue(ref _password, value);
+		}
+
+		public Customer ProjectCustomer { get; set; } = default;
+		public BimCircle ProjectBimCircle { get; set; }
+		public Project Project { get; set; } = default;
+
+		/// <summary>
+		/// When the lookup yields no value the previous Project is kept, yet the GUID still changes
+		/// and ActiveProjectChanged reports that older project.
+		/// </summary>
+		public Guid ProjectGUID
+		{
+			get => _projectGUID;
+			set
+			{
+				if (_projectGUID != value)
+				{
+					// Project is resolved before the GUID is stored, so listeners of the property
+					// change already see the matching Project.
+					Project = _repProject.Get(value).Value ?? Project;
+					SetProperty(ref _projectGUID, value);
+					ActiveProjectChanged?.Invoke(this, Project);
+				}
+			}
+		}
+
+		public ICommand ResetDefaultConnectionsCommand { get; set; }
+
+		/// <summary>
+		/// The getter replaces the stored node with a new empty one on every read, so the equality
+		/// check in the setter compares against that fresh node.
+		/// </summary>
+		public ExplorerTreeNode SelectedEntituNode 
+		{ 
+			get => _selectedEntituNode = new();
+			set
+			{
+				if (_selectedEntituNode == value)
+					return;
+				_selectedEntituNode = value;
+
+				// Reading value.Guid means a null assignment throws.
+				LoadProject(value.Guid);
+			}
+		}
+
+		public ICommand TestDatabaseConnectionsCommand { get; set; }
+
+		public bool TrainingMode
+		{
+			get => _clientConfig.TrainingMode;
+			set => _clientConfig.TrainingMode = value;
+		}
+
+		public string UserPhoneNumber { get => _userPhoneNumber; set => SetValue(ref _userPhoneNumber, value);}
+		public static AppSessionVM Instance => _lazy.Value;
+		public Guid GarranoProjectGuidᴷ { get; internal set; }
+		public bool ProjectDownloadIsReady { get; set; } = false;
+
+		/// <summary>
+		/// Returns quietly when there is no node or no active project; otherwise it only marks the
+		/// session as connected.
+		/// </summary>
+		public void DownloadProjectContent(ExplorerTreeNode node)
+		{
+			if (node == null) return;
+			if (Project == null) return;
+            IsConnected = true;
+        }
+
+		public void LoadProject(Guid projectGuid, bool loadAsync = false)
+		{
+		}
+
+		public void Login()
+		{
+			ShowLoginDialog();
+		}
+
+		public void ResetSession()
+		{
+
+		}
+
+		#region UI Binding
+
+		public BimCircle SessionBimCircle { get; set; }
+		public string SessionBimCircleName { get; set; }
+
+		/// <summary>
+		/// Order matters: the user must be set before the customer lookup, and the customer before
+		/// its default circle is resolved.
+		/// </summary>
+		private void CloudLogin()
+		{
+			if (!HasValidPhone(UserPhoneNumber))
+			{
+				Garrano.Common.UI.ViMessageBox.Show("Please enter a valid phone number.", "Login");
+				return;
+			}
+
+			// A failed login shows the repository message and leaves the session state unchanged.
+			Result<AppUser> r = _repUser.Login(UserPhoneNumber, Password);
+			if (!r.Ok)
+			{
+				Garrano.Common.UI.ViMessageBox.Show(r.Message, "Login failed");
+				return;
+			}
+
+			AppUser = r.Value;
+			Customer = _repCustomer.Get(AppUser.CustomerId).Value;
+			//select customers bim circle by default
+			SessionBimCircle = _repBimCircle.Get(Customer.DefaultBimCircleId!.Value).Value;
+			SessionBimCircleName = SessionBimCircle.Name;
+			IsConnected = r.Ok;
+			// Commands are re-evaluated after IsConnected is set so their CanExecute sees the new
+			// state.
+			RaiseAllCanExecuteChanged();
+			CloudConnectionChanged?.Invoke(this, r.Message);
+		}
+		// Optional “+” followed by 2–15 digits, the first one not 0
+		private static bool HasValidPhone(string phone) =>
+			!string.IsNullOrEmpty(phone) &&
+			Regex.IsMatch(phone.Trim(), @"^\+?[1-9]\d{1,14}$");
+
+		private void RaiseAllCanExecuteChanged()
+		{
+			if (CloudLoginCommand is DelegateCommand d)
+				d.RaiseCanExecuteChanged();
+			if (DownloadProjectContentCommand is DelegateCommand dd)
+				dd.RaiseCanExecuteChanged();
+		}
+		#endregion UI Binding
+		/// <summary>
+		/// Any exception from the dialog is logged and swallowed, so Login never throws.
+		/// </summary>
+		private void ShowLoginDialog()
+		{
+			try
+			{
+				// Default login credentials for testing (only in debug mode)
+                if (System.Diagnostics.Debugger.IsAttached)
+                {
+                    UserPhoneNumber = "+15550100100";
+					Password = "<test-password>";
+                }
+
+                if (!_loginWindowService.ShowLogin())
+                    ViMessageBox.Show("Login failed", "Message");
+            }
+            catch (Exception ex)
+            {
+                Garrano.Log.UT.ViLog.AddException(ex, "Exception", "");
+            }
+		}
+	}
+}

@@ -1,0 +1,137 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using BimManager.Core.UT.Extensions;
+using BimManager.Core.VM;
+using BimManager.CoreServices;
+using BimManager.CoreServices.Models;
+using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Grid;
+
+namespace BimManager.Core.VW
+{
+    /// <summary>
+    /// Interaction logic for ProjectChooserControl.xaml
+    /// </summary>
+    public partial class ProjectChooserControl : UserControl, INotifyPropertyChanged
+    {
+        /// <summary>
+        /// The grid and its view are built in code rather than XAML and attached to HostGrid once
+        /// the nodes are known.
+        /// </summary>
+        private readonly TreeListControl VTVc;
+        private readonly TreeListView VTVv;
+        private ExplorerTreeNode _selected;
+        public ExplorerTreeNode SelectedExplorerNode
+        {
+            get => _selected;
+            set
+            {
+                _selected = value;
+                PropertyChanged?.Invoke(this,
+                    new PropertyChangedEventArgs(nameof(SelectedExplorerNode)));
+            }
+        }
+        private readonly AppSessionVM _CloudSessionVM;
+        public event PropertyChangedEventHandler PropertyChanged;
+        [System.Obsolete]
+        public ProjectChooserControl(AppSessionVM session)
+        {
+            VTVc = new TreeListControl
+            {
+                AutoGenerateColumns = AutoGenerateColumnsMode.None,
+                EnableSmartColumnsGeneration = true,
+                AllowLiveDataShaping = true,
+                SelectionMode = MultiSelectMode.Row,
+                ShowBorder = false
+            };
+            VTVv = new TreeListView
+            {
+                TreeDerivationMode = TreeDerivationMode.Selfreferencing,
+                KeyFieldName = nameof(ExplorerTreeNode.Guid),
+                ParentFieldName = nameof(ExplorerTreeNode.ParentGuid),
+                ImageFieldName = nameof(ExplorerTreeNode.Image),
+                ShowNodeImages = true
+            };
+            _CloudSessionVM = session;
+
+            this.InitializeComponent();
+
+            this.BuildTree();
+            this.AttachEvents();
+        }
+
+        private void AttachEvents()
+        {
+            this.VTVv.RowDoubleClick += this.OnRowDoubleClick;
+        }
+
+        [System.Obsolete]
+        private void BuildTree()
+        {
+            // The tree is only built when the session has nodes; otherwise the constructor throws
+            // and the control is never created.
+            if (_CloudSessionVM != null && _CloudSessionVM.Nodes != null)
+            {
+                this.VTVc.Columns.Add(new TreeListColumn
+                {
+                    FieldName = nameof(ExplorerTreeNode.Name),
+                    Header = "Circle explorer",
+                    MinWidth = 200
+                });
+
+                // The view must be set before ItemsSource so that the parent/child mapping is
+                // applied to the data.
+                this.VTVc.View = VTVv;
+                this.VTVc.ItemsSource = _CloudSessionVM.Nodes;
+                this.HostGrid.Children.Add(this.VTVc);
+                this.VTVc.Loaded += this.VTVc_Loaded;
+                this.VTVv.Loaded += this.VTVv_Loaded;
+            }
+            else
+            {
+                throw new InvalidOperationException("_CloudSessionVM or its Nodes property is null.");
+            }
+        }
+
+        [System.Obsolete]
+        private void VTVv_Loaded(object sender, RoutedEventArgs e)
+        {
+            //theme color
+            VTVc.SetWeAppearence();
+
+        }
+
+        private void VTVc_Loaded(object sender, RoutedEventArgs e)
+        {
+        }
+        public Guid ProjectGUID { get; set; }
+        /// <summary>
+        /// Double-clicking a non-root node selects it as the project and closes the host window
+        /// with a positive result.
+        /// </summary>
+        private void OnRowDoubleClick(object sender, RowDoubleClickEventArgs e)
+        {
+            ExplorerTreeNode? ViewModel = this.VTVv.GetNodeByRowHandle(e.HitInfo.RowHandle)?.Content as ExplorerTreeNode;
+            if (ViewModel != null)
+            {
+                // Root nodes are folders, not projects, so double-clicking one neither selects it
+                // nor closes the window.
+                if (ViewModel.ParentGuid == null || ViewModel.ParentGuid == Guid.Empty)
+                    return;
+                this.SelectedExplorerNode = ViewModel;
+                this.ProjectGUID = ViewModel.Guid;
+            }
+            // This point is also reached when no node was found under the cursor; the window then
+            // closes with the previously stored ProjectGUID, which starts as Guid.Empty.
+            var winHost = Window.GetWindow(this) as ProjectChooserWindow;
+            if (winHost != null)
+            {
+                winHost.SelectedProjectGuid = ProjectGUID;
+                // Setting DialogResult closes the modal window.
+                winHost.DialogResult = true;
+            }
+        }
+    }
+}
