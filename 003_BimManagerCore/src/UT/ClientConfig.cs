@@ -140,8 +140,8 @@ namespace BimManager.Core.UT
                 if (PermitedDBConnections.Count == 0)
                 {
                     ViMessageBox.ShowDialog(
-                                    text: "No database connections are currently permitted.",
-                                    caption: "Connection Test");
+                                    message: "No database connections are currently permitted.",
+                                    title: "Connection Test");
                     return;
                 }
 
@@ -157,15 +157,15 @@ namespace BimManager.Core.UT
                 }
 
                 ViMessageBox.ShowDialog(
-                               text: sb.ToString(),
-                               caption: "Connection Test");
+                               message: sb.ToString(),
+                               title: "Connection Test");
             }
             catch (Exception ex)
             {
                 ViLog.AddException(ex, "Exception", "");
                 ViMessageBox.ShowDialog(
-                               text: "An unexpected error occurred while testing connections.",
-                               caption: "Connection Test");
+                               message: "An unexpected error occurred while testing connections.",
+                               title: "Connection Test");
             }
         }
 

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Media;
-using DevExpress.Mvvm.POCO;
-using BimManager.CoreServices.APIService.Client.Models.CloudShareProjects;
 
 
 namespace BimManager.CoreServices.Models
