@@ -49,7 +49,7 @@ VALUES
       SYSUTCDATETIME(), @MimeType, @ViExtendedProperties );";
 
 				using var cn = new SqlConnection( _connectionString );
-				cn.Execute( sql, d );
+				cn.Execute( sql, BuildParams( d ) );
 
 				return Result<Document>.Success(d);
 			}
@@ -64,6 +64,14 @@ VALUES
 			{
 				return Result<Document>.Fail(RStatus.UnexpectedError, ex.Message);
 			}
+		}
+
+		/// <summary>The document's values, with CustomData under the column name ViExtendedProperties.</summary>
+		private static DynamicParameters BuildParams( Document d )
+		{
+			var param = new DynamicParameters( d );
+			param.Add( "@ViExtendedProperties", d.CustomData );
+			return param;
 		}
 
 		/// <summary>Remove um documento pelo GUID.</summary>
@@ -161,7 +169,7 @@ UPDATE dbo.Document
  WHERE DocumentGUID = @DocumentGUID;";
 
 				using var cn = new SqlConnection( _connectionString );
-				var rows = cn.Execute( sql, d );
+				var rows = cn.Execute( sql, BuildParams( d ) );
 
 				// A result of zero affected rows means no document had this GUID.
 				return rows switch

@@ -199,7 +199,7 @@ namespace BimManager.Core.DB.Repository
         SourceIdentificationKeys = @SourceIdentificationKeys
     WHERE ProjectGUID = @ProjectGUID;
     ";
-			cn.Execute(sql, p);
+			cn.Execute(sql, BuildDynamicParams(p));
 		}
 
 		private DynamicParameters BuildDynamicParams(Project p)

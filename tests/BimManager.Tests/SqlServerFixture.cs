@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using SqlServerStandIn;
+using Xunit;
+
+namespace BimManager.Tests
+{
+    /// <summary>The SQL Server stand-in, in process on a free port, with the shipped schemas and the sample data.</summary>
+    public sealed class SqlServerFixture : IDisposable
+    {
+        private readonly TdsServer _server;
+
+        public SqlServerFixture()
+        {
+            string root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "BimManager.sln")))
+                root = Path.GetDirectoryName(root);
+            _server = new TdsServer(new SqlEngine(
+                Path.Combine(root, "003_BimManagerCore", "src", "DB", "BimCloudDB.sql"),
+                Path.Combine(root, "001_GarranoLog", "src", "UT", "GarranoLogDB.sql"),
+                Path.Combine(root, "stubs", "SqlServer", "seed.sql")));
+            Port = _server.Start(0);
+        }
+
+        public int Port { get; }
+
+        public string ConnectionString(string database) =>
+            $"Server=127.0.0.1,{Port};Initial Catalog={database};User ID=test;Password=test;Encrypt=False;";
+
+        /// <summary>
+        /// The repositories' parameterless constructors read the WPF session, which cannot be built
+        /// here: this creates one without running its constructor and sets the _connectionString
+        /// field that the constructor would have set.
+        /// </summary>
+        public T Repository<T>(string database)
+        {
+            var repository = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
+            typeof(T).GetField("_connectionString", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(repository, ConnectionString(database));
+            return repository;
+        }
+
+        public void Dispose() => _server.Stop();
+    }
+
+    [CollectionDefinition("SqlServer")]
+    public class SqlServerCollection : ICollectionFixture<SqlServerFixture> { }
+}
