@@ -17,5 +17,11 @@ namespace Garrano.Log
         /// Default is false.
         /// </summary>
         public static bool EnableMethodInfoLogging { get; set; } = false;
+
+        /// <summary>
+        /// Connection string of the log database that GarranoLogRepository saves entries to; the
+        /// session sets it from the LogDB entry of its configuration.
+        /// </summary>
+        public static string LogConnectionString { get; set; } = @"Server=tcp:logserver.example,1433;Initial Catalog=GarranoLogDB;Persist Security Info=False;User ID=<db-user>;Password=<db-password>;MultipleActiveResultSets=False;Encrypt=True;TrustServerCertificate=False;Connection Timeout=30;";
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Garrano.Log;
 using SqlServerStandIn;
 using Xunit;
 
@@ -22,6 +23,7 @@ namespace BimManager.Tests
                 Path.Combine(root, "001_GarranoLog", "src", "UT", "GarranoLogDB.sql"),
                 Path.Combine(root, "stubs", "SqlServer", "seed.sql")));
             Port = _server.Start(0);
+            LogConfig.LogConnectionString = ConnectionString("GarranoLogDB");
         }
 
         public int Port { get; }
@@ -44,6 +46,7 @@ namespace BimManager.Tests
         public void Dispose() => _server.Stop();
     }
 
+    /// <summary>The log's connection string and the console are shared by the whole process.</summary>
     [CollectionDefinition("SqlServer")]
     public class SqlServerCollection : ICollectionFixture<SqlServerFixture> { }
 }

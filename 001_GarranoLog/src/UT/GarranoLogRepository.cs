@@ -17,7 +17,7 @@ namespace Garrano.Log.UT
         {
             try
             {
-                _connectionString = @"Server=tcp:logserver.example,1433;Initial Catalog=GarranoLogDB;Persist Security Info=False;User ID=<db-user>;Password=<db-password>;MultipleActiveResultSets=False;Encrypt=True;TrustServerCertificate=False;Connection Timeout=30;";
+                _connectionString = LogConfig.LogConnectionString;
             }
             catch (Exception ex)
             {
@@ -49,9 +49,9 @@ VALUES (@Timestamp, @LogStatus, @LogType, @LogLevel, @Source, @FileName, @FileLi
             }
             catch (Exception ex)
             {
-                // A failed insert is itself logged and saved through a new repository; if the
-                // database stays unreachable, every attempt queues another one.
-                ViLog.AddException(ex,"Exception",string.Empty);
+                // A failed insert is only printed to the console: logging it would save another
+                // entry through a new repository, and fail again while the database is unreachable.
+                Console.WriteLine("[GarranoLogRepository] Failed to save: " + ex.Message);
             }
         }
 

@@ -206,8 +206,7 @@ namespace Garrano.Log.UT
                 try
                 {
                     var repository = new GarranoLogRepository();
-                    // The repository reports its own failures through AddException, which creates
-                    // another background save.
+                    // The repository reports its own failures on the console.
                     repository.AddLog(log);
                 }
                 catch { }

@@ -54,6 +54,7 @@ namespace BimManager.Core.VM
 
 		public AppSessionVM()
 		{
+			Garrano.Log.LogConfig.LogConnectionString = LogConnectionString;
 		}
 
 		public string ActiveUserName { get; set; }
