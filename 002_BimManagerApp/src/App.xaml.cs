@@ -1,6 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using Garrano.Log.UT;
@@ -82,8 +83,8 @@ namespace BimManager.App
                 return;
             }
 
-            // The session is logged in and given its project before modules load, so modules start
-            // against a populated session.
+            // The session, logged in by the window above, is given its project before modules
+            // load, so modules start against a populated session.
             await AppStartup.StartAsync(Services);
 
             var manager = Services.GetRequiredService<GarranoModuleManager>();
@@ -94,7 +95,20 @@ namespace BimManager.App
                         
             // AppMDI is a singleton, so this is the same window instance that any later resolve
             // returns.
-            Services.GetRequiredService<AppMDI>().Show();       
+            var appMDI = Services.GetRequiredService<AppMDI>();
+
+            // Modules that merge into the host put their ribbon pages into the main ribbon.
+            foreach (var merger in manager.LoadedModules.OfType<IMdiModuleMerger>())
+            {
+                if (await merger.CanMergeAsync(appMDI.MainRibbon))
+                    merger.MDIRibbonControlIMerge(appMDI.MainRibbon);
+            }
+
+            // The login window was the first window, so the application ran until an explicit
+            // shutdown; from now on it ends when the main window closes.
+            MainWindow = appMDI;
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+            appMDI.Show();
         }
 
         /// <summary>

@@ -16,15 +16,14 @@ namespace BimManager.App
     public static class AppStartup
     {
         /// <summary>
-        /// Prepares the shared session before modules load. The method completes synchronously, and
-        /// the await only keeps the async signature.
+        /// Gives the shared session, already logged in by the login window of App.OnStartup, its
+        /// project before modules load. The method completes synchronously, and the await only
+        /// keeps the async signature.
         /// </summary>
         public static async Task StartAsync(IServiceProvider services)
         {
             var appSession = AppSessionVM.Instance;
             var appMDI = services.GetRequiredService<MDIViewModel>();
-
-            appSession.Login();
 
             // Every session opened through this path gets this fixed project id.
             appSession.ProjectGUID = new Guid("11111111-1111-1111-1111-111111111111");

@@ -3,6 +3,7 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://schemas.devexpress.com/winfx/2008/xaml/core", "DevExpress.Xpf.Core")]
@@ -22,7 +23,14 @@ namespace DevExpress.Xpf.Bars
         public ObservableCollection<BarItem> Items { get; } = new();
     }
 
-    public abstract class BarItem : FrameworkContentElement { }
+    public abstract class BarItem : FrameworkContentElement
+    {
+        public static readonly DependencyProperty ContentProperty = DependencyProperty.Register(nameof(Content), typeof(object), typeof(BarItem));
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(nameof(Command), typeof(ICommand), typeof(BarItem));
+
+        public object Content { get => GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+        public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
+    }
 
     public class BarButtonItem : BarItem { }
 

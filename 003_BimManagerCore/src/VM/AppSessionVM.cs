@@ -1,6 +1,7 @@
 using BimManager.Core.DB;
 using BimManager.Core.DB.Repository;
 using BimManager.Core.Interfaces;
+using BimManager.Core.Services;
 using BimManager.Core.UT;
 using BimManager.Core.VW;
 using DevExpress.Mvvm;
@@ -16,6 +17,7 @@ using System.Windows.Media;
 using BimManager.CoreServices;
 using BimManager.CoreServices.Models;
 using Garrano.Common.UI;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace BimManager.Core.VM
 {
@@ -26,10 +28,12 @@ namespace BimManager.Core.VM
 	public class AppSessionVM : ViewModelBase
 	{
 		private readonly ClientConfig _clientConfig;
-		private readonly Rep_AppUser _repUser;
-		private readonly Rep_Customer _repCustomer;
-		private readonly Rep_Project _repProject;
-		private readonly Rep_BimCircle _repBimCircle;
+		// Built when used: a repository's constructor reads Instance, which is still being built
+		// while this constructor runs, and it takes the connection that is active at that moment.
+		private Rep_AppUser _repUser => new();
+		private Rep_Customer _repCustomer => new();
+		private Rep_Project _repProject => new();
+		private Rep_BimCircle _repBimCircle => new();
 		private ProjectChooserWindow _ProjectChooserWindow;
 		private AppUser _appUser;
 		private bool _isConnected;
@@ -54,7 +58,18 @@ namespace BimManager.Core.VM
 
 		public AppSessionVM()
 		{
+			_clientConfig = new ClientConfig();
 			Garrano.Log.LogConfig.LogConnectionString = LogConnectionString;
+			PermitedDBConnections = _clientConfig.PermitedDBConnections;
+
+			var services = new ServiceCollection();
+			services.AddTransient<LoginVW>();
+			_IServiceProvider = services.BuildServiceProvider();
+			_loginWindowService = new LoginWindowService(_IServiceProvider);
+
+			CloudLoginCommand = new DelegateCommand(CloudLogin);
+			ResetDefaultConnectionsCommand = new DelegateCommand(_clientConfig.ResetDefaultConnections);
+			TestDatabaseConnectionsCommand = new DelegateCommand(_clientConfig.TestDatabaseConnections);
 		}
 
 		public string ActiveUserName { get; set; }
@@ -196,6 +211,7 @@ namespace BimManager.Core.VM
 
 		public void LoadProject(Guid projectGuid, bool loadAsync = false)
 		{
+			ProjectGUID = projectGuid;
 		}
 
 		public void Login()
@@ -205,7 +221,15 @@ namespace BimManager.Core.VM
 
 		public void ResetSession()
 		{
-
+			// The user is cleared through its field, because the AppUser setter throws on null.
+			_appUser = null;
+			ActiveUserName = null;
+			Customer = null;
+			SessionBimCircle = null;
+			SessionBimCircleName = null;
+			Project = null;
+			_projectGUID = Guid.Empty;
+			IsConnected = false;
 		}
 
 		#region UI Binding

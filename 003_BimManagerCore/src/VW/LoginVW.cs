@@ -42,6 +42,10 @@ namespace BimManager.Core.VW
                 ViMessageBox.Show("Invalid phone number format.", "Login");
                 return;
             }
+            // CloudLogin shows why a login failed; the window then stays open.
+            model.CloudLoginCommand.Execute(null);
+            if (!model.IsConnected)
+                return;
             // Setting DialogResult already closes a window shown with ShowDialog.
             this.DialogResult = true;
             this.Close();
