@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Numerics;
@@ -179,7 +180,7 @@ namespace SqlServerStandIn
                 w.Done(0xFE, DoneError, 0, 0);
                 return;
             }
-            RunBatch(w, database, (string)values[0].Value, values.GetRange(Math.Min(2, values.Count), values.Count - Math.Min(2, values.Count)), true);
+            RunBatch(w, database, (string)values[0].Value, values.Skip(2).ToList(), true);
         }
 
         private void RunBatch(TokenWriter w, string database, string sql, List<KeyValuePair<string, object>> parameters, bool rpc)
