@@ -1,27 +1,119 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using BimManager.Core.UT;
+using BimManager.Core.UT.Generic;
 using Xunit;
 
 namespace BimManager.Tests
 {
+    /// <summary>ClientConfig keeps its files in fixed application-data folders: these tests never run at the same time.</summary>
+    [CollectionDefinition("ClientConfig files")]
+    public class ClientConfigFilesCollection { }
+
+    [Collection("ClientConfig files")]
     public class ClientConfigTests
     {
+        private static readonly string Local = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Garrano", "AppFiles", "Client.config");
+        private static readonly string DefaultCommon = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Garrano");
+        private static readonly string Credentials = Path.Combine(DefaultCommon, "Credentials.config");
+
+        /// <summary>Removes both files, so that ClientConfig writes its defaults, or writes the given credentials encrypted.</summary>
+        private static void SetUpFiles(string credentialsXml = null)
+        {
+            if (File.Exists(Local)) File.Delete(Local);
+            if (File.Exists(Credentials)) File.Delete(Credentials);
+            if (credentialsXml != null)
+            {
+                Directory.CreateDirectory(DefaultCommon);
+                File.WriteAllText(Credentials, ViCriptography.Encrypt(credentialsXml));
+            }
+        }
+
+        private const string CustomCredentials =
+            "<Credentials><DBConnectionParameters>" +
+            "<LogDB ConnectionString=\"log-cs\" PermissionLevel=\"1\" />" +
+            "<MainBimCloudDB ConnectionString=\"main-cs\" PermissionLevel=\"2\" />" +
+            "<TrainingBimCloudDB ConnectionString=\"training-cs\" />" +
+            "<TestBimCloudDB ConnectionString=\"test-cs\" PermissionLevel=\"0\" />" +
+            "<BlankDB ConnectionString=\" \" PermissionLevel=\"1\" />" +
+            "</DBConnectionParameters></Credentials>";
+
         [Fact]
         public void FreshConfigWritesDefaultsAndActivatesMainDatabase()
         {
-            string local = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Garrano", "AppFiles", "Client.config");
-            string credentials = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Garrano", "Credentials.config");
-            if (File.Exists(local)) File.Delete(local);
-            if (File.Exists(credentials)) File.Delete(credentials);
+            SetUpFiles();
 
             var config = new ClientConfig();
 
-            Assert.Contains("AppResourcesDirectoryHost", File.ReadAllText(local));
-            Assert.ThrowsAny<XmlException>(() => new XmlDocument().LoadXml(File.ReadAllText(credentials)));
+            Assert.Contains("AppResourcesDirectoryHost", File.ReadAllText(Local));
+            Assert.ThrowsAny<XmlException>(() => new XmlDocument().LoadXml(File.ReadAllText(Credentials)));
             Assert.Equal(config.PermitedDBConnections["MainBimCloudDB"], config.ActiveConnectionString);
             Assert.Contains("Initial Catalog=BimCloudDB", config.ActiveConnectionString);
+        }
+
+        [Fact]
+        public void PermittedConnectionsFollowPermissionLevelAndLogUsesLogDB()
+        {
+            SetUpFiles(CustomCredentials);
+
+            var config = new ClientConfig();
+
+            Assert.Equal(new[] { "LogDB", "MainBimCloudDB", "TrainingBimCloudDB" }, config.PermitedDBConnections.Keys.OrderBy(k => k));
+            Assert.Equal("main-cs", config.ActiveConnectionString);
+            Assert.Equal("log-cs", config.LogConnectionString);
+        }
+
+        [Fact]
+        public void TrainingModeSwitchesBetweenTrainingAndMainDatabases()
+        {
+            SetUpFiles();
+            var config = new ClientConfig();
+
+            config.TrainingMode = true;
+            Assert.True(config.TrainingMode);
+            Assert.Contains("Initial Catalog=BimCloudTrainingDB", config.ActiveConnectionString);
+
+            config.TrainingMode = false;
+            Assert.False(config.TrainingMode);
+            Assert.Equal(config.PermitedDBConnections["MainBimCloudDB"], config.ActiveConnectionString);
+        }
+
+        [Fact]
+        public void CommonDirectoryTakesOnlyHostsLongerThanSevenCharacters()
+        {
+            SetUpFiles();
+            var config = new ClientConfig();
+            string host = @"\\fileserver\bim";
+
+            Assert.True(config.UpdateCommonDirectory(host));
+            Assert.Equal(Path.Combine(host, "Garrano"), config.CommonGarranoFilesDirectory);
+            Assert.Contains(host, File.ReadAllText(Local));
+
+            foreach (string tooShort in new[] { "srv\\bim", "  " })
+            {
+                Assert.True(config.UpdateCommonDirectory(tooShort));
+                Assert.Equal(DefaultCommon, config.CommonGarranoFilesDirectory);
+                Assert.Contains("Path=\"default\"", File.ReadAllText(Local));
+            }
+        }
+
+        [Fact]
+        public void ResetDefaultConnectionsRestoresTheDefaults()
+        {
+            SetUpFiles(CustomCredentials);
+            var config = new ClientConfig();
+            string defaultClientXml = config.ClientConfigContent;
+            config.UpdateCommonDirectory(@"\\fileserver\bim");
+
+            config.ResetDefaultConnections();
+
+            Assert.Equal(defaultClientXml, config.ClientConfigContent);
+            Assert.Equal(DefaultCommon, config.CommonGarranoFilesDirectory);
+            Assert.Equal(4, config.PermitedDBConnections.Count);
+            Assert.Contains("Initial Catalog=BimCloudDB", config.PermitedDBConnections["MainBimCloudDB"]);
+            Assert.Contains("Initial Catalog=GarranoLogDB", config.LogConnectionString);
         }
     }
 }
