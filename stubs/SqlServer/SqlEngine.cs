@@ -74,10 +74,14 @@ namespace SqlServerStandIn
             }
         }
 
-        /// <summary>Accepts the T-SQL spellings of CREATE TABLE that SQLite lacks.</summary>
+        /// <summary>
+        /// Accepts the T-SQL spellings of CREATE TABLE that SQLite lacks. A UNIQUEIDENTIFIER column
+        /// compares without regard to case, as GUIDs are kept as text.
+        /// </summary>
         public static string Translate(string sql)
         {
             sql = Regex.Replace(sql, @"\bINT\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)", "INTEGER", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"(?<=[(,]\s*\w+\s+)UNIQUEIDENTIFIER\b", "$0 COLLATE NOCASE", RegexOptions.IgnoreCase);
             return Regex.Replace(sql, @"\(\s*MAX\s*\)", string.Empty, RegexOptions.IgnoreCase);
         }
 
@@ -89,6 +93,9 @@ namespace SqlServerStandIn
             connection = new SqliteConnection("Data Source=:memory:");
             connection.Open();
             connection.CreateFunction("SYSUTCDATETIME", () => DateTime.UtcNow.ToString(DateFormat, CultureInfo.InvariantCulture), isDeterministic: false);
+            // SQLite's own lower and upper fold only ASCII letters.
+            connection.CreateFunction("lower", (string text) => text?.ToLowerInvariant(), isDeterministic: true);
+            connection.CreateFunction("upper", (string text) => text?.ToUpperInvariant(), isDeterministic: true);
             _databases[database] = connection;
             Run(connection, "ATTACH DATABASE ':memory:' AS dbo");
             foreach (var script in _initScripts)
