@@ -68,7 +68,7 @@ namespace BimManager.Tests
             var projects = _db.Repository<Rep_Project>("ProjectUpdateDB");
             var central = Guid.NewGuid();
             var project = projects.Get(SampleProject).Value;
-            project.Name = "  Tower A  ";
+            project.Name = "  Torre Ñandú  ";
             project.RevitProject_Number = new string('9', 60);
             project.RevitProject_Document_WorksharingCentralGUID = central;
             project.CustomData = "{\"phase\":2}";
@@ -76,10 +76,10 @@ namespace BimManager.Tests
             projects.Update(project);
 
             var stored = projects.Get(SampleProject).Value;
-            Assert.Equal("Tower A", stored.Name);
+            Assert.Equal("Torre Ñandú", stored.Name);
+            Assert.True(projects.NameExistsInCircle(1, "TORRE ÑANDÚ"));
             Assert.Equal(new string('9', 50), stored.RevitProject_Number);
-            using var cn = new SqlConnection(_db.ConnectionString("ProjectUpdateDB"));
-            Assert.Equal("{\"phase\":2}", cn.ExecuteScalar<string>("SELECT ViExtendedProperties FROM dbo.Project WHERE ProjectGUID = @p", new { p = SampleProject }));
+            Assert.Equal("{\"phase\":2}", stored.CustomData);
             Assert.Equal(SampleProject, Assert.Single(projects.FindProjectInCircleWithSame_RevitProject_Document_WorksharingCentralGUID(1, central).Value));
             Assert.Empty(projects.FindProjectInCircleWithSame_RevitProject_Document_WorksharingCentralGUID(2, central).Value);
             Assert.True(projects.RevitProject_Document_WorksharingCentralGUID_ExistsInCircle(1, central).Value);
@@ -103,7 +103,7 @@ namespace BimManager.Tests
             var stored = documents.Get(doc.DocumentGUID).Value;
             Assert.NotNull(stored.CreatedDateUtc);
             Assert.Equal(new byte[] { 1, 2, 3 }, stored.FileData);
-            Assert.Equal("{\"a\":1}", new SqlConnection(_db.ConnectionString("DocumentDB")).ExecuteScalar<string>("SELECT ViExtendedProperties FROM dbo.Document"));
+            Assert.Equal("{\"a\":1}", stored.CustomData);
 
             doc.Name = "Plan B";
             Assert.True(documents.Update(doc).Ok);

@@ -1,7 +1,9 @@
 using System.Data.SqlClient;
 using System;
 using System.Diagnostics;
+using System.Reflection;
 using System.Text;
+using Dapper;
 using Garrano.Log.UT;
 
 namespace BimManager.Core.UT
@@ -92,5 +94,14 @@ namespace BimManager.Core.UT
             // is attached.
             return result;
         }
+
+        /// <summary>
+        /// Has Dapper fill CustomData from the column ViExtendedProperties, and every other property
+        /// from the column of its name, case ignored.
+        /// </summary>
+        public static void MapViExtendedPropertiesToCustomData(Type type) =>
+            SqlMapper.SetTypeMap(type, new CustomPropertyTypeMap(type, (t, column) => t.GetProperty(
+                string.Equals(column, "ViExtendedProperties", StringComparison.OrdinalIgnoreCase) ? "CustomData" : column,
+                BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase)));
     }
 }

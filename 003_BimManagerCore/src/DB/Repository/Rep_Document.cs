@@ -16,6 +16,8 @@ namespace BimManager.Core.DB.Repository
 	{
 		private readonly string _connectionString;
 
+		static Rep_Document() => DapperDB_Utils.MapViExtendedPropertiesToCustomData(typeof(Document));
+
 		/// <summary>
 		/// The connection string is read once, when the object is built. A repository made before
 		/// the active connection changes keeps using the old database.

@@ -16,6 +16,8 @@ namespace BimManager.Core.DB.Repository
 	{
 		private readonly string _connectionString;
 
+		static Rep_Project() => DapperDB_Utils.MapViExtendedPropertiesToCustomData(typeof(Project));
+
         #region Strings SQL
 
         public static string sqlAddProject
