@@ -8,16 +8,45 @@ using Xunit;
 
 namespace BimManager.Tests
 {
-    /// <summary>ClientConfig keeps its files in fixed application-data folders: these tests never run at the same time.</summary>
+    /// <summary>
+    /// ClientConfig keeps its files in fixed application-data folders: these tests never run at the
+    /// same time, and the program's own files are set aside before the first and put back after the last.
+    /// </summary>
     [CollectionDefinition("ClientConfig files")]
-    public class ClientConfigFilesCollection { }
+    public class ClientConfigFilesCollection : ICollectionFixture<ClientConfigFilesCollection.ProgramFiles>
+    {
+        public sealed class ProgramFiles : IDisposable
+        {
+            private readonly string[] _folders = { Path.GetDirectoryName(Path.GetDirectoryName(ClientConfigTests.Local)), ClientConfigTests.DefaultCommon };
+            private readonly string[] _files = { ClientConfigTests.Local, ClientConfigTests.Credentials };
+            private readonly bool[] _foldersExisted;
+            private readonly byte[][] _contents;
+
+            public ProgramFiles()
+            {
+                _foldersExisted = _folders.Select(Directory.Exists).ToArray();
+                _contents = _files.Select(f => File.Exists(f) ? File.ReadAllBytes(f) : null).ToArray();
+                foreach (string file in _files.Where(File.Exists))
+                    File.Delete(file);
+            }
+
+            public void Dispose()
+            {
+                for (int i = 0; i < _files.Length; i++)
+                    if (_contents[i] != null) File.WriteAllBytes(_files[i], _contents[i]);
+                    else if (File.Exists(_files[i])) File.Delete(_files[i]);
+                for (int i = 0; i < _folders.Length; i++)
+                    if (!_foldersExisted[i] && Directory.Exists(_folders[i])) Directory.Delete(_folders[i], true);
+            }
+        }
+    }
 
     [Collection("ClientConfig files")]
     public class ClientConfigTests
     {
-        private static readonly string Local = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Garrano", "AppFiles", "Client.config");
-        private static readonly string DefaultCommon = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Garrano");
-        private static readonly string Credentials = Path.Combine(DefaultCommon, "Credentials.config");
+        internal static readonly string Local = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Garrano", "AppFiles", "Client.config");
+        internal static readonly string DefaultCommon = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Garrano");
+        internal static readonly string Credentials = Path.Combine(DefaultCommon, "Credentials.config");
 
         /// <summary>Removes both files, so that ClientConfig writes its defaults, or writes the given credentials encrypted.</summary>
         private static void SetUpFiles(string credentialsXml = null)
