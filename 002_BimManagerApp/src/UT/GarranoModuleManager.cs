@@ -37,11 +37,12 @@ public class GarranoModuleManager
 
         foreach (var dll in Directory.GetFiles(modulesPath, "*.dll"))
         {
+            IGarranoModule? failing = null;
             try
             {
                 // Any failure in loading, type scanning, construction or Initialize records the
-                // whole file as one failed entry. Modules already added from that file stay in
-                // place.
+                // whole file as one failed entry, essential when the module whose Initialize
+                // threw is. Modules already added from that file stay in place.
                 var asm = Assembly.LoadFrom(dll);
                 var moduleTypes = asm.GetTypes()
                     .Where(t => typeof(IGarranoModule).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract);
@@ -52,7 +53,9 @@ public class GarranoModuleManager
                     {
                         // Initialize runs before the module is listed, so a module that throws
                         // here never appears as loaded.
+                        failing = module;
                         module.Initialize(host);
+                        failing = null;
                         _loadedModules.Add(module);
                         _moduleInfos.Add(new ModuleInfo
                         {
@@ -71,7 +74,7 @@ public class GarranoModuleManager
                     Name = Path.GetFileNameWithoutExtension(dll),
                     IsLoaded = false,
                     ErrorMessage = ex.Message,
-                    IsEssential = false
+                    IsEssential = failing?.IsEssential ?? false
                 });
             }
         }
