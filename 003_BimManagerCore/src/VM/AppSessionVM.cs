@@ -227,6 +227,7 @@ namespace BimManager.Core.VM
 			Customer = null;
 			SessionBimCircle = null;
 			SessionBimCircleName = null;
+			Nodes.Clear();
 			Project = null;
 			_projectGUID = Guid.Empty;
 			IsConnected = false;
@@ -262,6 +263,12 @@ namespace BimManager.Core.VM
 			//select customers bim circle by default
 			SessionBimCircle = _repBimCircle.Get(Customer.DefaultBimCircleId!.Value).Value;
 			SessionBimCircleName = SessionBimCircle.Name;
+			// The project chooser's tree: the circle as the root, and its projects under it.
+			Nodes.Clear();
+			var circleNode = new ExplorerTreeNode { Name = SessionBimCircle.Name, Guid = SessionBimCircle.BimCircleGUID ?? Guid.NewGuid(), Image = _circleImg };
+			Nodes.Add(circleNode);
+			foreach (Project project in _repProject.GetByBimCircle(SessionBimCircle.BimCircleId))
+				Nodes.Add(new ExplorerTreeNode { Name = project.Name, Guid = project.ProjectGUID, ParentGuid = circleNode.Guid, Image = _projectImg });
 			IsConnected = r.Ok;
 			// Commands are re-evaluated after IsConnected is set so their CanExecute sees the new
 			// state.
