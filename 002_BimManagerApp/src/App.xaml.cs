@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
+using Garrano.Log.Monitor;
 using Garrano.Log.UT;
 using BimManager.App.VM;
 using BimManager.App.VW;
@@ -36,6 +37,9 @@ namespace BimManager.App
         protected override async void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+
+            // Listens for a log monitor before the login window, so a monitor can watch the whole run.
+            LogCommandReceiver.Instance.StartListeningForCommands();
 
             string launchToken = null;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using System.IO.Pipes;
 using System.Linq;
 using System.Threading;
 using Dapper;
@@ -95,19 +96,33 @@ namespace BimManager.Tests
         }
 
         [Fact]
-        public void HelpersNameTheCallerRaiseChangesAndSaveThePipeName()
+        public void HelpersNameTheCallerAndRaiseChanges()
         {
-            Assert.Equal(nameof(LogTests) + "." + nameof(HelpersNameTheCallerRaiseChangesAndSaveThePipeName), StackTraceHelper.GetCurrentMethodName());
+            Assert.Equal(nameof(LogTests) + "." + nameof(HelpersNameTheCallerAndRaiseChanges), StackTraceHelper.GetCurrentMethodName());
 
             var vm = new LogVM(new ViLog());
             var changed = new List<string>();
             vm.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
             vm.SetLog("for user", "for developer");
             Assert.Equal(new[] { nameof(LogVM.LogInfoToUser), nameof(LogVM.LogInfoToDeveloper) }, changed);
+        }
 
-            PipeNameRegistry.Save("pipe-from-test");
-            Assert.Equal("pipe-from-test", File.ReadAllText(Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Garrano", "bim-pipe.txt")));
+        [Fact]
+        public void CommandReceiverSavesItsPipeNameAndListensOnIt()
+        {
+            LogCommandReceiver.Instance.StartListeningForCommands();
+            try
+            {
+                Assert.Equal(LogMonitor.Instance.LogPipeName, File.ReadAllText(Path.Combine(
+                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Garrano", "bim-pipe.txt")));
+                using var monitor = new NamedPipeClientStream(".", LogMonitor.Instance.LogPipeName, PipeDirection.Out);
+                monitor.Connect(5000);
+                Assert.True(monitor.IsConnected);
+            }
+            finally
+            {
+                LogCommandReceiver.Instance.Stop();
+            }
         }
     }
 }

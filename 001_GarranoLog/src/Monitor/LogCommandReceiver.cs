@@ -26,6 +26,7 @@ namespace Garrano.Log.Monitor
         public void StartListeningForCommands()
         {
             _cts = new System.Threading.CancellationTokenSource();
+            PipeNameRegistry.Save(LogMonitor.Instance.LogPipeName);
             // A second call replaces the token source without stopping the first loop.
             _listeningTask = Task.Run(() => ListenLoop(_cts.Token));
         }
@@ -43,7 +44,6 @@ namespace Garrano.Log.Monitor
             if (command == "TryConnectAndSend")
             {
                 LogMonitor.Instance.MonitorIsActive = true;
-                PipeNameRegistry.Save(LogMonitor.Instance.LogPipeName);
             }
         }
 
@@ -51,9 +51,9 @@ namespace Garrano.Log.Monitor
         {
             try
             {
-                // Uses the same name as the outgoing pipe in LogMonitor; at most one instance of
-                // that name can exist unless both sides allow more.
-                _cmdPipe = new NamedPipeServerStream(LogMonitor.Instance.LogPipeName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+                // Uses the same name as the outgoing pipe in LogMonitor; both allow two InOut
+                // instances, so the outgoing pipe can open while this one is connected.
+                _cmdPipe = new NamedPipeServerStream(LogMonitor.Instance.LogPipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
                 await _cmdPipe.WaitForConnectionAsync(token);
                 using var reader = new StreamReader(_cmdPipe);
 

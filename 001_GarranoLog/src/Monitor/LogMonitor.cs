@@ -60,19 +60,8 @@ namespace Garrano.Log.Monitor
             if (!MonitorIsActive) { return; }
             try
             {
-                // Each message opens a new client connection; Connect waits at most 2 seconds.
-                using (var client = new NamedPipeClientStream(".", LogPipeName, PipeDirection.Out))
-                {
-                    client.Connect(2000); // 2s timeout
-                    using (var writer = new StreamWriter(client) { AutoFlush = true })
-                    {
-                        logMessage = $"[Log #{_msgCount++} at: {System.DateTime.Now}] {logMessage}";
-                        writer.WriteLine(logMessage); // Send newline-ended message
-                        // Holds the pipe open for one second after every message, so each send
-                        // costs at least a second.
-                        System.Threading.Thread.Sleep(1000);
-                    }
-                }
+                logMessage = $"[Log #{_msgCount++} at: {System.DateTime.Now}] {logMessage}";
+                _writer!.WriteLine(logMessage); // Send newline-ended message
             }
             catch
             {
@@ -93,7 +82,7 @@ namespace Garrano.Log.Monitor
         {
             try
             {
-                _pipeServer = new NamedPipeServerStream(LogPipeName, PipeDirection.Out, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+                _pipeServer = new NamedPipeServerStream(LogPipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
                 _pipeServer.WaitForConnection();
                 _writer = new StreamWriter(_pipeServer) { AutoFlush = true };
             }

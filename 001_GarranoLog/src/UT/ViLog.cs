@@ -9,6 +9,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using Garrano.Log.Monitor;
 
 namespace Garrano.Log.UT
 {
@@ -181,6 +182,9 @@ namespace Garrano.Log.UT
             memorySB.AppendLine($"CombinedData:\n{log.CombinedData}");
             memorySB.AppendLine("--------------------------------------------------------------------------------");
             var memoryLog = memorySB.ToString();
+
+            // Hand the entry to a connected log monitor; returns at once while none is active.
+            LogMonitor.Instance.SendToMonitor(memoryLog);
 
             // Optionally show message log
             if (LogConfig.EnableLogMessages)
