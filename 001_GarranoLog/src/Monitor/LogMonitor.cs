@@ -34,7 +34,6 @@ namespace Garrano.Log.Monitor
                 {
                     _pipeServer?.Dispose();
                     _pipeServer = null;
-                    _writer?.Dispose();
                     _writer = null;
                 }
             }
