@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -60,6 +61,15 @@ namespace BimManager.Tests
             }
         }
 
+        /// <summary>A host folder of its own, long enough to be taken, holding the given credentials encrypted.</summary>
+        private static string HostWithCredentials(string credentialsXml)
+        {
+            string host = Path.Combine(Path.GetTempPath(), "BimHost-" + Guid.NewGuid());
+            Directory.CreateDirectory(Path.Combine(host, "Garrano"));
+            File.WriteAllText(Path.Combine(host, "Garrano", "Credentials.config"), ViCriptography.Encrypt(credentialsXml));
+            return host;
+        }
+
         private const string CustomCredentials =
             "<Credentials><DBConnectionParameters>" +
             "<LogDB ConnectionString=\"log-cs\" PermissionLevel=\"1\" />" +
@@ -73,6 +83,9 @@ namespace BimManager.Tests
         public void FreshConfigWritesDefaultsAndActivatesMainDatabase()
         {
             SetUpFiles();
+            string scenes = Path.Combine(Path.GetDirectoryName(Local), "Scenes");
+            if (Directory.Exists(scenes) && !Directory.EnumerateFileSystemEntries(scenes).Any())
+                Directory.Delete(scenes);
 
             var config = new ClientConfig();
 
@@ -80,6 +93,7 @@ namespace BimManager.Tests
             Assert.ThrowsAny<XmlException>(() => new XmlDocument().LoadXml(File.ReadAllText(Credentials)));
             Assert.Equal(config.PermitedDBConnections["MainBimCloudDB"], config.ActiveConnectionString);
             Assert.Contains("Initial Catalog=BimCloudDB", config.ActiveConnectionString);
+            Assert.True(Directory.Exists(config.LocalSceneDirectory));
         }
 
         [Fact]
@@ -97,8 +111,10 @@ namespace BimManager.Tests
         [Fact]
         public void TrainingModeSwitchesBetweenTrainingAndMainDatabases()
         {
-            SetUpFiles();
+            SetUpFiles("<Credentials><DBConnectionParameters><MainBimCloudDB ConnectionString=\"main-cs\" /></DBConnectionParameters></Credentials>");
             var config = new ClientConfig();
+            Assert.Throws<KeyNotFoundException>(() => config.TrainingMode = true);
+            config.ResetDefaultConnections();
 
             config.TrainingMode = true;
             Assert.True(config.TrainingMode);
@@ -114,11 +130,13 @@ namespace BimManager.Tests
         {
             SetUpFiles();
             var config = new ClientConfig();
-            string host = @"\\fileserver\bim";
+            string host = HostWithCredentials(CustomCredentials);
 
             Assert.True(config.UpdateCommonDirectory(host));
             Assert.Equal(Path.Combine(host, "Garrano"), config.CommonGarranoFilesDirectory);
             Assert.Contains(host, File.ReadAllText(Local));
+            Assert.Equal("log-cs", config.LogConnectionString);
+            Assert.Equal("main-cs", new ClientConfig().ActiveConnectionString);
 
             foreach (string tooShort in new[] { "srv\\bim", "  " })
             {
@@ -134,7 +152,7 @@ namespace BimManager.Tests
             SetUpFiles(CustomCredentials);
             var config = new ClientConfig();
             string defaultClientXml = config.ClientConfigContent;
-            config.UpdateCommonDirectory(@"\\fileserver\bim");
+            config.UpdateCommonDirectory(HostWithCredentials(CustomCredentials));
 
             config.ResetDefaultConnections();
 

@@ -71,10 +71,9 @@ namespace BimManager.Core.UT
                 if (_selectedConnection == value)
                     return;
 
+                ActiveConnectionString = PermitedDBConnections[value];
                 _selectedConnection = value;
                 TrainingMode = false;
-
-                ActiveConnectionString = PermitedDBConnections[value];
             }
         }
 
@@ -181,6 +180,7 @@ namespace BimManager.Core.UT
                 doc = Cls_Xml_Util.EnsureUpdateAttribute(doc, "/Settings/AppResourcesDirectoryHost", "Path", val);
                 File.WriteAllText(_clientConfigPath, doc.ToString());
                 ClientConfigContent = doc.ToString();
+                _credentialsPath = EnsurePathAndFile(Path.Combine(CommonGarranoFilesDirectory, "Credentials.config"), _defaultCredXmlEnc);
                 LoadPermitedDBConnections(1);
                 return true;
             }
@@ -288,8 +288,6 @@ namespace BimManager.Core.UT
 
                 InitializePaths();
 
-                ClientConfigContent = File.ReadAllText(_clientConfigPath);
-
                 // Default user database.
                 SelectedConnection = DbKey.MainBimCloudDB.ToString();
             }
@@ -302,10 +300,9 @@ namespace BimManager.Core.UT
 
         private void InitializePaths()
         {
-            // The credentials path below uses CommonGarranoFilesDirectory, and ClientConfigContent
-            // is still empty at this point, so it always resolves to CommonApplicationData at
-            // startup.
+            // Client.config is read first, so the credentials path follows its host.
             _clientConfigPath = EnsurePathAndFile(Path.Combine(LocalGarranoFilesDirectory, "Client.config"), _defaultClientXml);
+            ClientConfigContent = File.ReadAllText(_clientConfigPath);
             _credentialsPath = EnsurePathAndFile(Path.Combine(CommonGarranoFilesDirectory, "Credentials.config"), _defaultCredXmlEnc);
 
             LoadPermitedDBConnections(1);
@@ -380,12 +377,8 @@ namespace BimManager.Core.UT
         private enum DbKey { LogDB, MainBimCloudDB, TrainingBimCloudDB, TestBimCloudDB } // matches XML element names
 
         private string LocalGarranoFilesDirectory => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)!, "Garrano", "AppFiles");
-        /// <summary>
-        /// Directory.CreateDirectory treats this path as a file, so only its parent folder is
-        /// created.
-        /// </summary>
-        public string LocalSceneDirectory => EnsurePathAndFile(Path.Combine(LocalGarranoFilesDirectory, "Scenes"));
-        public string LocalTemp => EnsurePathAndFile(Path.Combine(LocalGarranoFilesDirectory, "Temp"));
+        public string LocalSceneDirectory => Directory.CreateDirectory(Path.Combine(LocalGarranoFilesDirectory, "Scenes")).FullName;
+        public string LocalTemp => Directory.CreateDirectory(Path.Combine(LocalGarranoFilesDirectory, "Temp")).FullName;
         public string DataFilesPath
         {
             get
