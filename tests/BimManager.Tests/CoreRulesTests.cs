@@ -44,6 +44,9 @@ namespace BimManager.Tests
             Cls_Xml_Util.EnsureUpdateAttribute(doc, "/Settings/Host", "Path", "second");
             Assert.Equal("second", doc.Root.Element("Settings").Element("Host").Attribute("Path").Value);
             Assert.Single(doc.Root.Element("Settings").Elements("Host"));
+
+            Cls_Xml_Util.EnsureUpdateAttribute(doc, "/Settings/Host", "Path", " QmlN'IA== ");
+            Assert.Equal(" QmlN'IA== ", doc.Root.Element("Settings").Element("Host").Attribute("Path").Value);
         }
 
         [Fact]

@@ -65,7 +65,10 @@ namespace BimManager.Core.UT.Generic
                         var attribute = node.Split('[', ']')[1];
 
                         attributeName = attribute.Split('=')[0].Replace("@", string.Empty).Trim();
-                        attributeValue = attribute.Split('=')[1].Replace("'", string.Empty).Trim();
+                        //Valor apos o primeiro '=', sem as aspas que o delimitam
+                        attributeValue = attribute.Split('=', 2)[1].Trim();
+                        if (attributeValue.Length > 1 && attributeValue[0] == '\'' && attributeValue[^1] == '\'')
+                            attributeValue = attributeValue[1..^1];
                     }
 
 
