@@ -68,6 +68,7 @@ namespace BimManager.Core.VM
 			_loginWindowService = new LoginWindowService(_IServiceProvider);
 
 			CloudLoginCommand = new DelegateCommand(CloudLogin);
+			DownloadProjectContentCommand = new DelegateCommand(() => DownloadProjectContent(SelectedEntituNode));
 			ResetDefaultConnectionsCommand = new DelegateCommand(_clientConfig.ResetDefaultConnections);
 			TestDatabaseConnectionsCommand = new DelegateCommand(_clientConfig.TestDatabaseConnections);
 		}
@@ -146,8 +147,7 @@ namespace BimManager.Core.VM
 		public Project Project { get; set; } = default;
 
 		/// <summary>
-		/// When the lookup yields no value the previous Project is kept, yet the GUID still changes
-		/// and ActiveProjectChanged reports that older project.
+		/// When the lookup yields no value Project becomes null, and ActiveProjectChanged reports null.
 		/// </summary>
 		public Guid ProjectGUID
 		{
@@ -158,7 +158,7 @@ namespace BimManager.Core.VM
 				{
 					// Project is resolved before the GUID is stored, so listeners of the property
 					// change already see the matching Project.
-					Project = _repProject.Get(value).Value ?? Project;
+					Project = _repProject.Get(value).Value;
 					SetProperty(ref _projectGUID, value);
 					ActiveProjectChanged?.Invoke(this, Project);
 				}
@@ -167,13 +167,9 @@ namespace BimManager.Core.VM
 
 		public ICommand ResetDefaultConnectionsCommand { get; set; }
 
-		/// <summary>
-		/// The getter replaces the stored node with a new empty one on every read, so the equality
-		/// check in the setter compares against that fresh node.
-		/// </summary>
 		public ExplorerTreeNode SelectedEntituNode 
 		{ 
-			get => _selectedEntituNode = new();
+			get => _selectedEntituNode;
 			set
 			{
 				if (_selectedEntituNode == value)
@@ -261,14 +257,19 @@ namespace BimManager.Core.VM
 			AppUser = r.Value;
 			Customer = _repCustomer.Get(AppUser.CustomerId).Value;
 			//select customers bim circle by default
-			SessionBimCircle = _repBimCircle.Get(Customer.DefaultBimCircleId!.Value).Value;
-			SessionBimCircleName = SessionBimCircle.Name;
+			// A customer that is not found, or has no default circle, leaves the session with no
+			// circle and an empty tree.
+			SessionBimCircle = Customer?.DefaultBimCircleId is int circleId ? _repBimCircle.Get(circleId).Value : null;
+			SessionBimCircleName = SessionBimCircle?.Name;
 			// The project chooser's tree: the circle as the root, and its projects under it.
 			Nodes.Clear();
-			var circleNode = new ExplorerTreeNode { Name = SessionBimCircle.Name, Guid = SessionBimCircle.BimCircleGUID ?? Guid.NewGuid(), Image = _circleImg };
-			Nodes.Add(circleNode);
-			foreach (Project project in _repProject.GetByBimCircle(SessionBimCircle.BimCircleId))
-				Nodes.Add(new ExplorerTreeNode { Name = project.Name, Guid = project.ProjectGUID, ParentGuid = circleNode.Guid, Image = _projectImg });
+			if (SessionBimCircle != null)
+			{
+				var circleNode = new ExplorerTreeNode { Name = SessionBimCircle.Name, Guid = SessionBimCircle.BimCircleGUID ?? Guid.NewGuid(), Image = _circleImg };
+				Nodes.Add(circleNode);
+				foreach (Project project in _repProject.GetByBimCircle(SessionBimCircle.BimCircleId))
+					Nodes.Add(new ExplorerTreeNode { Name = project.Name, Guid = project.ProjectGUID, ParentGuid = circleNode.Guid, Image = _projectImg });
+			}
 			IsConnected = r.Ok;
 			// Commands are re-evaluated after IsConnected is set so their CanExecute sees the new
 			// state.
