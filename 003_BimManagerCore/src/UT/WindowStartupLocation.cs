@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Media;
 
 namespace BimManager.Core.UT
 {
@@ -58,11 +59,16 @@ namespace BimManager.Core.UT
             var monitorInfo = new MONITORINFO { cbSize = Marshal.SizeOf<MONITORINFO>() };
             GetMonitorInfo(hMonitor, ref monitorInfo);
 
-            var workingArea = monitorInfo.rcWork;
+            // Cursor e área de trabalho vêm em pixels físicos; a janela usa unidades independentes
+            // de dispositivo, então ambos são convertidos pela escala do monitor
+            Matrix fromDevice = PresentationSource.FromVisual(window)?.CompositionTarget?.TransformFromDevice ?? Matrix.Identity;
+            Point cursor = fromDevice.Transform(new Point(cursorPos.X, cursorPos.Y));
+            var workingArea = new Rect(fromDevice.Transform(new Point(monitorInfo.rcWork.Left, monitorInfo.rcWork.Top)),
+                                       fromDevice.Transform(new Point(monitorInfo.rcWork.Right, monitorInfo.rcWork.Bottom)));
 
             // Posição desejada: centralizado horizontalmente abaixo do cursor
-            double left = cursorPos.X - window.ActualWidth * 0.5;
-            double top = cursorPos.Y + 8;
+            double left = cursor.X - window.ActualWidth * 0.5;
+            double top = cursor.Y + 8;
 
             // Garante que a janela caiba dentro da área de trabalho
             if (left < workingArea.Left)

@@ -123,8 +123,10 @@ namespace BimManager.Core.VW
                 this.SelectedExplorerNode = ViewModel;
                 this.ProjectGUID = ViewModel.Guid;
             }
-            // This point is also reached when no node was found under the cursor; the window then
-            // closes with the previously stored ProjectGUID, which starts as Guid.Empty.
+            // A double-click where no node is found (a blank area or a header) neither selects nor
+            // closes the window.
+            else
+                return;
             var winHost = Window.GetWindow(this) as ProjectChooserWindow;
             if (winHost != null)
             {
