@@ -47,7 +47,7 @@ namespace BimManager.Core.DB
         public string PhoneNumber { get; set; } = string.Empty;
 
         [Required, MaxLength(200)]
-        public string DisplayName { get; set; } = "Alex Moura";
+        public string DisplayName { get; set; } = string.Empty;
 
         public int? SecurityClearance { get; set; }
 

@@ -9,13 +9,14 @@ namespace BimManager.Core.DB
     public class PartyTeam
     {
         /// <summary>
-        /// TeamId alone is the key, so each team can hold only one row here.
+        /// TeamId and PartyGUID together are the key, so a team holds one row for each member.
         /// </summary>
-        [Key]
+        [Key, Column(Order = 0)]
         public int   TeamId      { get; set; }
         /// <summary>
         /// Foreign key to the Party.PartyGUID member.
         /// </summary>
+        [Key, Column(Order = 1)]
         public Guid  PartyGUID   { get; set; }   // FK → Party.PartyGUID
         public bool IsAdministrator  { get; set; }
         public DateTime JoinedDateUtc { get; set; }
