@@ -57,9 +57,10 @@ namespace BimManager.Tests
             catch (Exception ex) { ViLog.AddException(ex, "Ex_Custom"); }
 
             var row = WaitForRow("boom-in-log-test");
-            Assert.Equal("Exception", row.LogType);
+            Assert.Equal("Ex_Custom", row.LogType);
+            Assert.Contains("StackTrace:", row.Detail);
             Assert.Contains("LogTests.cs", row.FileName);
-            Assert.Contains(typeof(LogTests).FullName, row.MethodName);
+            Assert.Contains(typeof(LogTests).FullName + "." + nameof(Throw), row.MethodName);
         }
 
         [Fact]

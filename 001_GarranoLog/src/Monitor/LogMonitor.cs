@@ -88,6 +88,8 @@ namespace Garrano.Log.Monitor
             catch (Exception ex)
             {
                 MessageBox.Show("Could not connect to GarranoLogMonitor: " + ex.Message);
+                // Releases the pipe and clears the flag, so a later TryConnectAndSend starts again.
+                MonitorIsActive = false;
             }
         }
 

@@ -135,7 +135,7 @@ namespace Garrano.Log.UT
                             lineBuilder.AppendLine($"Fr {i}: {linenum}");
                         var method = frame.GetMethod();
                         if (method?.DeclaringType != null)
-                            methodBuilder.AppendLine($"Fr {i}/Ln {linenum}: {method.DeclaringType.FullName}");
+                            methodBuilder.AppendLine($"Fr {i}/Ln {linenum}: {method.DeclaringType.FullName}.{method.Name}");
                     }
                 }
 

@@ -14,8 +14,8 @@ using Garrano.Log.Monitor;
 namespace Garrano.Log.UT
 {
     /// <summary>
-    /// Each static Add method creates a new ViLog, so the field state and the one-minute popup
-    /// history below belong to that single call.
+    /// Each static Add method creates a new ViLog, so the field state belongs to that single call;
+    /// the one-minute popup history and the break event are shared by all calls.
     /// </summary>
     public class ViLog
     {
@@ -32,7 +32,7 @@ namespace Garrano.Log.UT
 
         public bool SaveDBEntry = true;
 
-        public event EventHandler? OnLogBreak;
+        public static event EventHandler? OnLogBreak;
 
         private string GetAdditionalData() { return _AdditionalData; }
         private string GetApplicationInfo() { return "SharedParameters.Application - SharedParameters.AppVersion"; }
@@ -73,8 +73,8 @@ namespace Garrano.Log.UT
         }
 
 
-        private readonly Dictionary<DateTime, string> _LogStory = new Dictionary<DateTime, string>();
-        private readonly object _storyLock = new object();
+        private static readonly Dictionary<DateTime, string> _LogStory = new Dictionary<DateTime, string>();
+        private static readonly object _storyLock = new object();
         /// <summary>
         /// Returns false and shows nothing if the same text was shown in the last minute; entries
         /// older than one minute are removed while scanning.
@@ -243,7 +243,7 @@ namespace Garrano.Log.UT
                             lineBuilder.AppendLine($"Fr {i}: {linenum}");
                         var method = frame.GetMethod();
                         if (method?.DeclaringType != null)
-                            methodBuilder.AppendLine($"Fr {i}/Ln {linenum}: {method.DeclaringType.FullName}");
+                            methodBuilder.AppendLine($"Fr {i}/Ln {linenum}: {method.DeclaringType.FullName}.{method.Name}");
                     }
                 }
 
@@ -258,8 +258,7 @@ namespace Garrano.Log.UT
         // Add Exception
         public static void AddException(Exception ex, string LogType = "Exception", string additionalData = "")
         {
-            // The LogType argument is ignored and the type is always recorded as "Exception".
-            new ViLog().Log_Execute(ex, "Exception", string.Empty, string.Empty, string.Empty, string.Empty, additionalData);
+            new ViLog().Log_Execute(ex, LogType, string.Empty, string.Empty, string.Empty, string.Empty, additionalData);
         }
 
         public static void AddMethodInfo(string description, string additionalData = "")
