@@ -19,8 +19,8 @@ namespace BimManager.Tests
             while (!File.Exists(Path.Combine(root, "BimManager.sln")))
                 root = Path.GetDirectoryName(root);
             _server = new TdsServer(new SqlEngine(
-                Path.Combine(root, "003_BimManagerCore", "src", "DB", "BimCloudDB.sql"),
-                Path.Combine(root, "001_GarranoLog", "src", "UT", "GarranoLogDB.sql"),
+                Path.Combine(root, "BimManager.Core", "src", "DB", "BimCloudDB.sql"),
+                Path.Combine(root, "Garrano.Log", "src", "UT", "GarranoLogDB.sql"),
                 Path.Combine(root, "stubs", "SqlServer", "seed.sql")));
             Port = _server.Start(0);
             LogConfig.LogConnectionString = ConnectionString("GarranoLogDB");
