@@ -84,7 +84,6 @@ namespace DevExpress.Xpf.Grid
         public bool ShowVerticalLines { get; set; }
         public TreeListLineStyle TreeLineStyle { get; set; }
         public bool ShowIndicator { get; set; }
-        public IList SelectedRows { get; } = new ArrayList();
         public Size NodeImageSize { get; set; }
         public double RowIndent { get; set; }
         public Style RowStyle { get; set; }

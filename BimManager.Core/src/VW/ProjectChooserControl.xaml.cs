@@ -20,8 +20,8 @@ namespace BimManager.Core.VW
         /// The grid and its view are built in code rather than XAML and attached to HostGrid once
         /// the nodes are known.
         /// </summary>
-        private readonly TreeListControl VTVc;
-        private readonly TreeListView VTVv;
+        private readonly TreeListControl _treeList;
+        private readonly TreeListView _treeListView;
         private ExplorerTreeNode _selected;
         public ExplorerTreeNode SelectedExplorerNode
         {
@@ -38,7 +38,7 @@ namespace BimManager.Core.VW
         [System.Obsolete]
         public ProjectChooserControl(AppSessionVM session)
         {
-            VTVc = new TreeListControl
+            _treeList = new TreeListControl
             {
                 AutoGenerateColumns = AutoGenerateColumnsMode.None,
                 EnableSmartColumnsGeneration = true,
@@ -46,7 +46,7 @@ namespace BimManager.Core.VW
                 SelectionMode = MultiSelectMode.Row,
                 ShowBorder = false
             };
-            VTVv = new TreeListView
+            _treeListView = new TreeListView
             {
                 TreeDerivationMode = TreeDerivationMode.Selfreferencing,
                 KeyFieldName = nameof(ExplorerTreeNode.Guid),
@@ -64,7 +64,7 @@ namespace BimManager.Core.VW
 
         private void AttachEvents()
         {
-            this.VTVv.RowDoubleClick += this.OnRowDoubleClick;
+            this._treeListView.RowDoubleClick += this.OnRowDoubleClick;
         }
 
         [System.Obsolete]
@@ -74,7 +74,7 @@ namespace BimManager.Core.VW
             // and the control is never created.
             if (_CloudSessionVM != null && _CloudSessionVM.Nodes != null)
             {
-                this.VTVc.Columns.Add(new TreeListColumn
+                this._treeList.Columns.Add(new TreeListColumn
                 {
                     FieldName = nameof(ExplorerTreeNode.Name),
                     Header = "Circle explorer",
@@ -83,11 +83,11 @@ namespace BimManager.Core.VW
 
                 // The view must be set before ItemsSource so that the parent/child mapping is
                 // applied to the data.
-                this.VTVc.View = VTVv;
-                this.VTVc.ItemsSource = _CloudSessionVM.Nodes;
-                this.HostGrid.Children.Add(this.VTVc);
-                this.VTVc.Loaded += this.VTVc_Loaded;
-                this.VTVv.Loaded += this.VTVv_Loaded;
+                this._treeList.View = _treeListView;
+                this._treeList.ItemsSource = _CloudSessionVM.Nodes;
+                this.HostGrid.Children.Add(this._treeList);
+                this._treeList.Loaded += this.TreeList_Loaded;
+                this._treeListView.Loaded += this.TreeListView_Loaded;
             }
             else
             {
@@ -96,14 +96,14 @@ namespace BimManager.Core.VW
         }
 
         [System.Obsolete]
-        private void VTVv_Loaded(object sender, RoutedEventArgs e)
+        private void TreeListView_Loaded(object sender, RoutedEventArgs e)
         {
             //theme color
-            VTVc.SetWeAppearence();
+            _treeList.SetWeAppearence();
 
         }
 
-        private void VTVc_Loaded(object sender, RoutedEventArgs e)
+        private void TreeList_Loaded(object sender, RoutedEventArgs e)
         {
         }
         public Guid ProjectGUID { get; set; }
@@ -113,15 +113,15 @@ namespace BimManager.Core.VW
         /// </summary>
         private void OnRowDoubleClick(object sender, RowDoubleClickEventArgs e)
         {
-            ExplorerTreeNode? ViewModel = this.VTVv.GetNodeByRowHandle(e.HitInfo.RowHandle)?.Content as ExplorerTreeNode;
-            if (ViewModel != null)
+            ExplorerTreeNode? node = this._treeListView.GetNodeByRowHandle(e.HitInfo.RowHandle)?.Content as ExplorerTreeNode;
+            if (node != null)
             {
                 // Root nodes are folders, not projects, so double-clicking one neither selects it
                 // nor closes the window.
-                if (ViewModel.ParentGuid == null || ViewModel.ParentGuid == Guid.Empty)
+                if (node.ParentGuid == null || node.ParentGuid == Guid.Empty)
                     return;
-                this.SelectedExplorerNode = ViewModel;
-                this.ProjectGUID = ViewModel.Guid;
+                this.SelectedExplorerNode = node;
+                this.ProjectGUID = node.Guid;
             }
             // A double-click where no node is found (a blank area or a header) neither selects nor
             // closes the window.

@@ -10,41 +10,38 @@ namespace BimManager.Core.UT.Extensions
     {
 
         [System.Obsolete]
-        public static void SetWeAppearence(this TreeListControl VTVc)
+        public static void SetWeAppearence(this TreeListControl treeList)
         {
-            var vtv = VTVc.View;
+            var view = treeList.View;
 
 
             //Remove Column Head
-            vtv.ShowColumnHeaders = false;
+            view.ShowColumnHeaders = false;
 
 
 
             //Remove Line Marker
-            vtv.ShowHorizontalLines = false;
-            vtv.ShowVerticalLines = false;
-            vtv.TreeLineStyle = TreeListLineStyle.None;
-            vtv.ShowIndicator = false;
+            view.ShowHorizontalLines = false;
+            view.ShowVerticalLines = false;
+            view.TreeLineStyle = TreeListLineStyle.None;
+            view.ShowIndicator = false;
 
 
-            //Row Selection 
-            var selRowHandles = vtv.SelectedRows;
-
-            vtv.NodeImageSize = new System.Windows.Size(16, 16);
-            vtv.RowIndent = 18;
+            view.NodeImageSize = new System.Windows.Size(16, 16);
+            view.RowIndent = 18;
 
 
-            //Remove VTC BorderThickness
-            VTVc.BorderThickness = new Thickness(0);
+            //Remove tree list BorderThickness
+            treeList.BorderThickness = new Thickness(0);
 
-            //Set VTC Background
-            VTVc.Background = Brushes.Transparent;
+            //Set tree list Background
+            treeList.Background = Brushes.Transparent;
 
             //Remove Row Border Thickness
             Style style = new Style();
             style.TargetType = typeof(RowControl);
             style.Setters.Add(new Setter() { Property = Control.BorderThicknessProperty, Value = new Thickness(0) });
-            vtv.RowStyle = style;
+            view.RowStyle = style;
         }
     }
 }
