@@ -24,8 +24,8 @@ namespace BimManager.App.VM
         private bool _debuggOnly = Debugger.IsAttached;
         private bool _enableUntestButtons = Debugger.IsAttached;
         private bool _trainingMode = false;
-        private string _selectedEntitiesCounCaption;
-        private bool _openNewInExistingExistingGroup;
+        private string _selectedEntitiesCaption;
+        private bool _openNewTabsNextToExisting;
         private string _progressLabel;
         private string _statusLabel;
         private bool _progressBarVisible;
@@ -47,12 +47,12 @@ namespace BimManager.App.VM
         /// </summary>
         public bool OpenNewTabsNextToExisting
         {
-            get => _openNewInExistingExistingGroup; 
+            get => _openNewTabsNextToExisting; 
             set
             {
-                if (_openNewInExistingExistingGroup != value)
+                if (_openNewTabsNextToExisting != value)
                 {
-                    _openNewInExistingExistingGroup = value;                  
+                    _openNewTabsNextToExisting = value;                  
                 }
             }
         }
@@ -81,12 +81,12 @@ namespace BimManager.App.VM
         /// </summary>
         public string SelectedEntitiesCaption
         {
-            get => _selectedEntitiesCounCaption;
+            get => _selectedEntitiesCaption;
             set 
             {
-                if (_selectedEntitiesCounCaption != value)
+                if (_selectedEntitiesCaption != value)
                 {
-                    _selectedEntitiesCounCaption = value;
+                    _selectedEntitiesCaption = value;
                     RaisePropertyChanged(nameof(SelectedEntitiesCaption));
                 }
             }
