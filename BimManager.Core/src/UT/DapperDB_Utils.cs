@@ -56,7 +56,7 @@ namespace BimManager.Core.UT
         }
 
         /// <summary>Older variant of <see cref="TestDBConnection"/>: returns a success text when the connection opens, otherwise an error message.</summary>
-        public static string ÖLDTestDBConnection(this string stringToCheck)
+        public static string OldTestDBConnection(this string stringToCheck)
         {
             string result = " No valid credentials were found to connect to the database server.\nVerify that system configuration files have not been moved or deleted.";
 
