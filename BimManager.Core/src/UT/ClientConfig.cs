@@ -359,9 +359,7 @@ namespace BimManager.Core.UT
             {
                 using Stream? s = Assembly.GetExecutingAssembly().GetManifestResourceStream(resName);
                 using StreamReader? r = s != null ? new StreamReader(s) : null;
-                string? result = r != null ? r.ReadToEnd() : null;
-                result ??= string.Empty;
-                return result;
+                return r != null ? r.ReadToEnd() : string.Empty;
             }
             catch (Exception ex)
             {

@@ -50,8 +50,6 @@ namespace Garrano.Log.Monitor
 
         private LogMonitor()
         {
-            var process = Process.GetCurrentProcess();
-
         }
 
         public void SendToMonitor(string logMessage)

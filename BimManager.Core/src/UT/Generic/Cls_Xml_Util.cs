@@ -19,8 +19,6 @@ namespace BimManager.Core.UT.Generic
         /// <returns></returns>
         public static XDocument EnsureUpdateAttribute(XDocument xDocument, string xElementPath, string attribute, string value)
         {
-            var root = xDocument.Root;
-
             var updatePath = $"{xElementPath}[@{attribute}='{value}']";
 
             return EnsureUpdateAttribute(xDocument, updatePath);
