@@ -111,13 +111,13 @@ namespace Garrano.Log.UT
         /// skipped in those lists, so indexes can have gaps. Any failure leaves the log fields
         /// untouched.
         /// </summary>
-        public static void SetStackFrameDep(GarranoLog log, Exception _ex)
+        public static void SetStackFrameDep(GarranoLog log, Exception ex)
         {
             try
             {
-                if (_ex == null) return;
+                if (ex == null) return;
 
-                var stackTrace = new StackTrace(_ex, true);
+                var stackTrace = new StackTrace(ex, true);
                 var fileBuilder = new StringBuilder();
                 var lineBuilder = new StringBuilder();
                 var methodBuilder = new StringBuilder();
