@@ -13,7 +13,7 @@ namespace DevExpress.Xpf.Grid
 
     public enum MultiSelectMode { Row }
 
-    public enum TreeDerivationMode { Selfreferencing }
+    public enum TreeDerivationMode { Selfreference }
 
     public enum TreeListLineStyle { None }
 

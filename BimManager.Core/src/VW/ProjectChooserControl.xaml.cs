@@ -48,7 +48,7 @@ namespace BimManager.Core.VW
             };
             _treeListView = new TreeListView
             {
-                TreeDerivationMode = TreeDerivationMode.Selfreferencing,
+                TreeDerivationMode = TreeDerivationMode.Selfreference,
                 KeyFieldName = nameof(ExplorerTreeNode.Guid),
                 ParentFieldName = nameof(ExplorerTreeNode.ParentGuid),
                 ImageFieldName = nameof(ExplorerTreeNode.Image),
